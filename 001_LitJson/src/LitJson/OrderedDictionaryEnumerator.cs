@@ -1,0 +1,50 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace LitJson
+{
+	internal class OrderedDictionaryEnumerator : System.Collections.IEnumerator, System.Collections.IDictionaryEnumerator
+	{
+		private System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, JsonData>> list_enumerator;
+		public OrderedDictionaryEnumerator(System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, JsonData>> enumerator)
+		{
+			this.list_enumerator = enumerator;
+		}
+
+		public object Current
+		{
+			get {
+				return this.Entry;
+			}
+		}
+		public System.Collections.DictionaryEntry Entry
+		{
+			get {
+				System.Collections.Generic.KeyValuePair<string, JsonData> keyValuePair = this.list_enumerator.Current;
+				return new System.Collections.DictionaryEntry(keyValuePair.Key, keyValuePair.Value);
+			}
+		}
+		public object Key
+		{
+			get {
+				return this.list_enumerator.Current.Key;
+			}
+		}
+		public object Value
+		{
+			get {
+				return this.list_enumerator.Current.Value;
+			}
+		}
+		public bool MoveNext()
+		{
+			return this.list_enumerator.MoveNext();
+		}
+
+		public void Reset()
+		{
+			this.list_enumerator.Reset();
+		}
+
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+internal class JsonRPCMethodResponse : System.Attribute {
+	
+	public string UniqueName = string.Empty;
+}

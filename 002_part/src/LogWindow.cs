@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class LogWindow : MonoBehaviour
+{
+	private const int Linesforpage = 20;
+
+	private List<string> _sb = new List<string>();
+
+	private int _page = 1;
+
+	public UILabel LogLabel;
+
+	public UILabel PageLabel;
+
+	public UIScrollBar PageScroll;
+
+	public void SetLogText(string log)
+	{
+		if (_sb == null)
+			_sb = new List<string>();
+
+		_sb.Add(string.Format("[205db0]{0}[-]\r\n", DateTime.Now));
+		_sb.Add(string.Format("{0} \r\n\r\n", log));
+		SetText();
+	}
+
+	private void SetText()
+	{
+		LogLabel.text = _sb.Skip(Linesforpage*(_page - 1)).Take(Linesforpage).Aggregate(String.Empty, (current, linha) => current + linha);
+
+		PageLabel.text = String.Format("Page : [205db0]{0:0000}[-]/[205db0]{1:0000}[-]", _page, _sb.Count()/Linesforpage + 1);
+	}
+
+	private void OnEnable()
+	{
+		SetText();
+	}
+
+	public void ScrollChange()
+	{
+		var countPage = (decimal) (_sb.Count()/Linesforpage + 1);
+		var valueCurrent = Convert.ToDecimal(countPage
+			*Convert.ToDecimal(UIProgressBar.current.value));
+		_page = Convert.ToInt32(Math.Truncate(valueCurrent)) + 1;
+
+		SetText();
+	}
+
+	// Use this for initialization
+	private void Start()
+	{
+	}
+
+	private void Close()
+	{
+		gameObject.SetActive(false);
+	}
+
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class Ranking 
+{
+    [JsonProperty(PropertyName = "top")]
+    public int Top;
+}

@@ -1,0 +1,7 @@
+using System;
+
+public class RoundResumeItem {
+	
+	public int WalledId = 0;
+	public Decimal Amount = 0;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class ServerStatusResponse 
+{
+    [JsonProperty(PropertyName = "status")]
+    public string Status;
+}

@@ -1,0 +1,8 @@
+using LitJson;
+
+public class Session {
+    [JsonProperty(PropertyName = "session_id")]
+    public string SessionId;
+
+    public Session() {}
+}
