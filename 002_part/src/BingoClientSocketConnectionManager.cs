@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class BingoClientSocketConnectionManager : MonoBehaviour
 {
-    private const string Ipserver = "sock.game-server.example"; 
+    public string Ipserver = "sock.game-server.example"; 
     public static BingoClientSocketConnectionManager Instance;
     public int ListenPort = 6969;
     public bool BcTcpConnected;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using BomberMinerWebSocket;
 using System.Linq;
 
 public class NumberButtonControl : MonoBehaviour {

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class AppleDepositResponse
+{
+    [JsonProperty(PropertyName = "status")]
+    public string Status;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class BingosToGo
+{
+    [JsonProperty(PropertyName = "to_go")]
+    public int? ToGo;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class BuyProductResponse
+{
+    [JsonProperty(PropertyName = "status")]
+    public string Status;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class DailyCredit
+{
+    [JsonProperty(PropertyName = "amount")]
+    public decimal? Amount;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class PowerUpResponse
+{
+    [JsonProperty(PropertyName = "status")]
+    public string Status;
+}

@@ -1,0 +1,7 @@
+using LitJson;
+
+public class PrizeResponse
+{
+    [JsonProperty(PropertyName = "prize_status")]
+    public string PrizeStatus;
+}

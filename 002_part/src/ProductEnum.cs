@@ -1,0 +1,4 @@
+public enum ProductEnum
+{
+    Card = 1
+}

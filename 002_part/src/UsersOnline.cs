@@ -1,0 +1,7 @@
+using LitJson;
+
+public class UsersOnline
+{
+    [JsonProperty(PropertyName = "users_online")]
+    public int UsersOnlineNumber;
+}

@@ -1,0 +1,7 @@
+public enum WalletEnum
+{
+    Gold = 1,
+    Money = 2,
+    Lucky = 3,
+    XP = 4
+}
