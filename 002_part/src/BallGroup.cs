@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BallGroup : MonoBehaviour
+{
+    public List<GameObject> Balls;
+}
