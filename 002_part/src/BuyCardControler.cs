@@ -469,7 +469,7 @@ public class BuyCardControler : MonoBehaviour
             {
                 if (card.Type == PowerUpType.Card)
                 {
-                    Card cards = BingoClientScript.UIInterfaceScript.Cards[i];
+                    Card cards = BingoClientScript.UIInterfaceScript.Cards[card.CardNumber - 1];
                     if (cards != null)
                         cards.PowerUpId = card.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId;
                 }
