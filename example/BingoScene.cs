@@ -455,7 +455,9 @@ public static class BingoScene
         }
         foreach (var p in PowerUps)
         {
-            Label(p.Name, store.UIPowerUp, p.Title);
+            var offer = Label(p.Name, store.UIPowerUp, p.Title).gameObject; // bought with gold (wallet 2)
+            offer.AddComponent<Collider>();
+            offer.AddComponent<UIButton>().onClick.Add(new EventDelegate(client, "BuyProduct") { parameters = new object[] { p.Id, 2 } });
             var item = Make(p.Name, store.UIInventory).AddComponent<StoreInventoryPowerUp>();
             item.PowerUpId = p.Id;
             item.BingoClientScript = client;

@@ -1,7 +1,21 @@
-// Replacement for NGUI's button helpers UIButtonColor, UIButtonScale, UIPlayAnimation and UIPlayTween, and its
-// cameras UIDraggableCamera, UIDragCamera and WindowAutoYaw (global namespace, as NGUI's). Nothing is animated;
+// Replacement for NGUI's UIButton (its onClick delegates run on click), its button helpers UIButtonColor,
+// UIButtonScale, UIPlayAnimation and UIPlayTween, and its cameras UIDraggableCamera, UIDragCamera and
+// WindowAutoYaw (global namespace, as NGUI's). Nothing is animated;
 // UIPlayTween on click shows its tweenTarget where that is inactive (NGUI's enable-then-play).
+using System.Collections.Generic;
 using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    private void OnClick()
+    {
+        if (enabled)
+            foreach (var d in onClick.ToArray())
+                d.Execute();
+    }
+}
 
 public class UIButtonColor : MonoBehaviour
 {

@@ -1,6 +1,8 @@
 // Replacement for NGUI's UIProgressBar, UISlider, UIScrollBar and EventDelegate (global namespace, as NGUI's):
 // whenever value changes, UIProgressBar.current is set to the bar and every onChange delegate runs.
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,12 +38,13 @@ public class UIScrollBar : UISlider
 {
 }
 
-// Calls target's method of that name (any visibility) by reflection.
+// Calls target's method of that name (any visibility) by reflection, with the inspector's parameters where set.
 [Serializable]
 public class EventDelegate
 {
     public MonoBehaviour target;
     public string methodName;
+    public object[] parameters;
 
     public EventDelegate(MonoBehaviour target, string methodName)
     {
@@ -51,10 +54,12 @@ public class EventDelegate
 
     public void Execute()
     {
-        var method = target == null ? null : UnityHost.FindMethod(target.GetType(), methodName, false);
+        var method = target == null ? null : parameters == null ? UnityHost.FindMethod(target.GetType(), methodName, false)
+            : target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == parameters.Length);
         if (method == null)
             Debug.LogWarning("EventDelegate: no method " + methodName + " on " + target);
         else
-            UnityHost.Invoke(target, method, null);
+            UnityHost.Invoke(target, method, parameters);
     }
 }
