@@ -31,7 +31,7 @@ public class LogWindow : MonoBehaviour
 	{
 		LogLabel.text = _sb.Skip(Linesforpage*(_page - 1)).Take(Linesforpage).Aggregate(String.Empty, (current, linha) => current + linha);
 
-		PageLabel.text = String.Format("Page : [205db0]{0:0000}[-]/[205db0]{1:0000}[-]", _page, _sb.Count()/Linesforpage + 1);
+		PageLabel.text = String.Format("Page : [205db0]{0:0000}[-]/[205db0]{1:0000}[-]", _page, (_sb.Count() - 1)/Linesforpage + 1);
 	}
 
 	private void OnEnable()
@@ -41,10 +41,10 @@ public class LogWindow : MonoBehaviour
 
 	public void ScrollChange()
 	{
-		var countPage = (decimal) (_sb.Count()/Linesforpage + 1);
+		var countPage = (decimal) ((_sb.Count() - 1)/Linesforpage + 1);
 		var valueCurrent = Convert.ToDecimal(countPage
 			*Convert.ToDecimal(UIProgressBar.current.value));
-		_page = Convert.ToInt32(Math.Truncate(valueCurrent)) + 1;
+		_page = Math.Min(Convert.ToInt32(Math.Truncate(valueCurrent)) + 1, Convert.ToInt32(countPage));
 
 		SetText();
 	}

@@ -17,7 +17,8 @@ namespace LitJson
         {
             ContractResolver = new LitJsonContractResolver { IgnoreSerializableInterface = true },
             Culture = CultureInfo.InvariantCulture,
-            DateParseHandling = DateParseHandling.None
+            DateParseHandling = DateParseHandling.None,
+            Converters = { new DecimalWriter() }
         };
 
         public static string ToJson(object obj)
@@ -33,6 +34,24 @@ namespace LitJson
         public static JsonData ToObject(string json)
         {
             return new JsonData(JsonConvert.DeserializeObject<JToken>(json, Settings));
+        }
+
+        // Decimals written as LitJson writes them, the number's own digits (10, not Newtonsoft's 10.0).
+        private class DecimalWriter : JsonConverter
+        {
+            public override bool CanRead => false;
+
+            public override bool CanConvert(Type objectType) => objectType == typeof(decimal) || objectType == typeof(decimal?);
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteRawValue(((decimal)value).ToString(CultureInfo.InvariantCulture));
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
         }
 
         private class LitJsonContractResolver : DefaultContractResolver
