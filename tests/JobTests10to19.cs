@@ -364,7 +364,7 @@ class JobBFramed : IDisposable
 }
 
 // Another player's game on the real wire.
-file sealed class Wire : IDisposable
+sealed class Wire : IDisposable
 {
     readonly JobBFramed _wire = new JobBFramed(new TcpClient("127.0.0.1", BingoClientSocketConnectionManager.Instance.ListenPort).Client);
     int _jid = 1000;

@@ -323,16 +323,6 @@ public class JobAStore
 
 public class JobAFriends
 {
-    // Another player on the server (the friend Pedro of the sample user): connects, registers and connects again.
-    static Socket OtherPlayer(string fbId, string name)
-    {
-        var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-        socket.Connect(IPAddress.Loopback, BingoClientSocketConnectionManager.Instance.ListenPort);
-        var connect = "{\"jsonrpc\":\"2.0\",\"method\":\"connect\",\"params\":[{\"fb_user_id\":" + fbId + ",\"user_agent\":\"test\"}],\"jid\":1}\0";
-        socket.Send(Encoding.UTF8.GetBytes(connect + "{\"jsonrpc\":\"2.0\",\"result\":{\"name\":\"" + name + "\"},\"jid\":0}\0" + connect));
-        return socket;
-    }
-
     [Fact]
     public void FriendsSortedWithPicturesLevelsOnlineInviteAndReconnect()
     {
@@ -344,7 +334,7 @@ public class JobAFriends
         game.Run(0.2f);
         Assert.All(Friends(), f => Assert.Matches("/100002|/100003", JobA.Children(f).First(c => c.name == "Photo").GetComponent<UITexture>().mainTexture.name));
 
-        using var pedro = OtherPlayer("100003", "Pedro Oliveira");
+        using var pedro = new Wire("100003", "Pedro Oliveira"); // another player: the friend Pedro
         game.Until(() => game.Text("/Scene/UI/Friends/Online") == "2 Pessoas OnLine" && Friends()[0].name == "1|99998|Pedro Oliveira", what: "Pedro online, level 1");
         Assert.Equal("1", JobA.Label(JobA.Children(Friends()[0]).First(c => c.name == "Level")));
         Assert.Equal("HUD-Notification-OnLine", JobA.Children(Friends()[0]).First(c => c.name == "Online").GetComponent<UISprite>().spriteName);
