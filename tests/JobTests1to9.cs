@@ -349,11 +349,13 @@ public class JobAFriends
         }
         Assert.Contains("AppInvite", console.ToString());
 
+        int Waits() => Regex.Matches(game.Text("/Scene/UI/Log/Text"), "waiting to reconnect").Count;
+        var waits = Waits(); // one, or two where the game's clock outran the first registration
         JobA.Click(game, "/Scene/UI/Main/FacebookDisconnect");
         game.Until(() => game.Shown("/Scene/UI/WaitForConnection") && !game.Shown("/Scene/UI/Main"), what: "disconnected");
         JobA.Click(game, "/Scene/UI/WaitForConnection/FacebookConnect");
         game.Until(() => game.Shown("/Scene/UI/Main") && game.Text(JobA.Gold) == "110", what: "connected again");
         // A known user: "ok" at once, no second registration wait and no second daily credit.
-        Assert.Single(Regex.Matches(game.Text("/Scene/UI/Log/Text"), "waiting to reconnect"));
+        Assert.Equal(waits, Waits());
     }
 }
