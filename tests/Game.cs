@@ -23,10 +23,14 @@ public sealed class Game : IDisposable
         PlayerPrefs.FilePath = _prefs;
         Facebook.Unity.FB.UserDataFile = facebookUserFile ?? SampleUser;
         IAPPlugin.AnswerPaid = false;
-        Server = new Server(options ?? new ServerOptions { Port = 0, ListeningSeconds = 30, FinishingSeconds = 1, BingosPerRound = 1, BallSeconds = 0.05 });
+        Server = new Server(options ?? Options(ball: 0.05));
         var port = startServer ? Server.Start() : FreePort();
         Scene = BingoScene.Build("127.0.0.1", port);
     }
+
+    // The server stand-in on a free port, with short rounds.
+    public static ServerOptions Options(double listening = 30, int bingos = 1, double ball = 1) =>
+        new ServerOptions { Port = 0, ListeningSeconds = listening, FinishingSeconds = 1, BingosPerRound = bingos, BallSeconds = ball };
 
     public static string SampleUser => Path.Combine(Here(), "..", "stubs", "Facebook", "facebook-user.json");
 

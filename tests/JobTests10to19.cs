@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using BingoServer;
 using LitJson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -77,7 +76,7 @@ public class JobBBingosToGo
     [Fact]
     public void OtherPlayersBingosCountDownTheRound()
     {
-        using var game = new Game(B.Options(3, bingos: 3)).SignedIn();
+        using var game = new Game(Game.Options(3, bingos: 3)).SignedIn();
         using var maria = new Wire("100002", "Maria Souza");
         var cards = maria.Buy(2);
         game.Until(() => game.Client.ServerCurrentState.ServerState == "running", what: "the round running");
@@ -115,7 +114,7 @@ public class JobBHelpTipsWaitAndLog
     [Fact]
     public void HelpStepsLogWaitPanelOutOfFundsOkAndTips()
     {
-        using var game = new Game(B.Options(2)).SignedIn();
+        using var game = new Game(Game.Options(2)).SignedIn();
         game.Click("Main/Help");
         Assert.True(game.S("Help/Step1") && !game.S("Help/Step2"));
         game.Click("Help/Step1/Next");
@@ -258,7 +257,7 @@ public class JobBBallEngine
     [Fact]
     public void DroppedBallsPileUpAndDrawnBallsSpinThenDissolve()
     {
-        using var game = new Game(B.Options(3, ball: 0.2)).SignedIn();
+        using var game = new Game(Game.Options(3, ball: 0.2)).SignedIn();
         var tray = game.Find("/Scene/MainCamera/Tray").transform;
         var drawn = game.Find("/Scene/MainCamera/Drawn").transform;
         game.Until(() => game.S("BuyCard/Step1/Quantity1") && game.Client.ProductResponse != null, what: "buy screen");
@@ -295,14 +294,11 @@ file static class B
 {
     public const string Tabs = "BuyCard/Step2/Full/Tabs/";
 
-    public static ServerOptions Options(double listening, int bingos = 1, double ball = 1) =>
-        new ServerOptions { Port = 0, ListeningSeconds = listening, FinishingSeconds = 1, BingosPerRound = bingos, BallSeconds = ball };
-
     public static string T(this Game game, string path) => game.Text("/Scene/UI/" + path);
 
     public static bool S(this Game game, string path) => game.Shown("/Scene/UI/" + path.TrimEnd('/'));
 
-    public static void Click(this Game game, string path) => Assert.Equal("clicked /Scene/UI/" + path, game.Do("click /Scene/UI/" + path));
+    public static void Click(this Game game, string path) => JobA.Click(game, "/Scene/UI/" + path);
 
     // What the notification panel shows next, in turn (colour codes left out), each closed by its Close button if asked.
     public static List<string> Notes(Game game, int count, bool close = true)

@@ -13,9 +13,6 @@ static class JobA
     public const string Buy = "/Scene/UI/BuyCard/", Tabs = Buy + "Step2/Full/Tabs/", Gold = "/Scene/UI/Main/Gold/Amount";
     public const string Summary = "/Scene/UI/Banners/RoundSummary";
 
-    public static ServerOptions Options(double listening = 30, double ball = 1) =>
-        new ServerOptions { Port = 0, ListeningSeconds = listening, FinishingSeconds = 1, BingosPerRound = 1, BallSeconds = ball };
-
     // Signed in, the daily and fidelity banners gone (their coin in the gold wallet), the buy screen with its prices,
     // and the number of cards chosen.
     public static Game ReadyToBuy(ServerOptions options, int cards)
@@ -90,7 +87,7 @@ public class JobARoundCycle
     [Fact]
     public void ListeningRunningFinishing()
     {
-        using var game = new Game(JobA.Options(listening: 3, ball: 0.03)).SignedIn();
+        using var game = new Game(Game.Options(listening: 3, ball: 0.03)).SignedIn();
         game.Until(() => game.Shown(JobA.Buy + "Step1") && game.Text("/Scene/UI/CountDown/Label").Contains("A rodada começa em"), what: "countdown and buy screen");
         JobA.Click(game, JobA.Buy + "Step1/Quantity1");
         game.Until(() => game.Shown(JobA.Tabs + "Confirm"), what: "confirm");
@@ -121,7 +118,7 @@ public class JobABuyCards
     [Fact]
     public void TwoCardsAreGeneratedLoggedAndBoughtWithIds()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(), 2);
+        using var game = JobA.ReadyToBuy(Game.Options(), 2);
         Assert.Equal(new[] { "2", "4", "6", "8" }, Enumerable.Range(1, 4).Select(i => game.Text(JobA.Buy + "Step1/Price" + i)));
         Assert.Equal("2 Cartelas", game.Text(JobA.Buy + "Step2/Quantity"));
         JobA.Click(game, JobA.Tabs + "Confirm");
@@ -138,7 +135,7 @@ public class JobABuyCards
     [Fact]
     public void TooLittleGoldShowsOutOfFunds()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(), 4);
+        using var game = JobA.ReadyToBuy(Game.Options(), 4);
         for (var i = 0; i < 5; i++)
             game.Client.BuyProduct(25, 2); // 5 x 20 gold
         game.Client.BuyProduct(12, 2); // 5 gold
@@ -155,7 +152,7 @@ public class JobABuyCards
     [Fact]
     public void BuyingWhileARoundRunsWaitsForTheNext()
     {
-        using var game = new Game(JobA.Options(listening: 1, ball: 0.03)).SignedIn();
+        using var game = new Game(Game.Options(listening: 1, ball: 0.03)).SignedIn();
         game.Until(() => game.Shown(JobA.Buy + "Step1"), what: "buy screen");
         JobA.Click(game, JobA.Buy + "Step1/Quantity1");
         game.Until(() => game.Shown(JobA.Tabs + "WaitNewRound"), what: "a running round");
@@ -173,7 +170,7 @@ public class JobAPowerUps
     [Fact]
     public void PutOnCardAndRoundTakeBackSpentOnBuy()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(), 2);
+        using var game = JobA.ReadyToBuy(Game.Options(), 2);
         string pw = JobA.Tabs + "PowerUps/", slots = JobA.Tabs + "Slots/";
         Assert.All(new[] { "QuadrupleLucky", "HintNumber", "AutoMarker" }, p => Assert.Equal("x1", game.Text(pw + p + "/Quantity")));
 
@@ -201,7 +198,7 @@ public class JobAMark
     [Fact]
     public void DrawnNumberIsMarkedAndPaidUndrawnOneIsRefused()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(listening: 3), 2);
+        using var game = JobA.ReadyToBuy(Game.Options(listening: 3), 2);
         JobA.Click(game, JobA.Tabs + "Confirm");
         game.Until(() => game.Shown("/Scene/UI/Round"), what: "round running");
 
@@ -224,7 +221,7 @@ public class JobALinesAndBingo
     [Fact]
     public void ClickingDrawnNumbersOnFourCardsReachesLinesBonusAndBingo()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(listening: 3, ball: 0.15), 4);
+        using var game = JobA.ReadyToBuy(Game.Options(listening: 3, ball: 0.15), 4);
         JobA.Click(game, JobA.Tabs + "Confirm");
         game.Until(() => game.Text(JobA.Gold) == "102", what: "cards paid");
         game.Until(() => game.Shown("/Scene/UI/Round"), what: "round running");
@@ -253,7 +250,7 @@ public class JobAWallets
     [Fact]
     public void CoinsReachTheLabelsAndTheRoundSummaryAddsThemUp()
     {
-        using var game = JobA.ReadyToBuy(JobA.Options(listening: 3, ball: 0.05), 4);
+        using var game = JobA.ReadyToBuy(Game.Options(listening: 3, ball: 0.05), 4);
         Assert.Equal(new[] { "110", "10", "0", "1" }, new[] { "Gold", "Platinum", "Lucky", "XP" }
             .Select(w => game.Text("/Scene/UI/Main/" + w + (w == "XP" ? "/Level" : "/Amount"))));
         Assert.Equal(0f, JobA.XpBar(game));
@@ -282,7 +279,7 @@ public class JobAStore
 
     static Game StoreOpen()
     {
-        var game = JobA.ReadyToBuy(JobA.Options(), 1);
+        var game = JobA.ReadyToBuy(Game.Options(), 1);
         JobA.Click(game, "/Scene/UI/Main/StoreGold");
         game.Until(() => game.Shown(Store + "Step1") && game.Text(Store + "Step1/200gold/Price") != "", what: "store prices");
         return game;
