@@ -80,6 +80,21 @@ public class JobASignIn
         Assert.Null(BingoClientFacebookHandler.Instance.FacebookData);
         Assert.Null(BingoClientSocketConnectionManager.Instance.Connection); // the server was never dialled
     }
+
+    [Fact]
+    public void ServerClosingTheConnectionLeavesTheGameRunning()
+    {
+        using var game = new Game(startServer: false);
+        var server = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, BingoClientSocketConnectionManager.Instance.ListenPort);
+        server.Start();
+        var accepted = server.AcceptSocketAsync(); // the game waits in Connect for the first read
+        accepted.ContinueWith(t => t.Result.Shutdown(System.Net.Sockets.SocketShutdown.Send)); // a stopped server's end of stream
+        game.Run(10);
+        using var socket = accepted.Result;
+        server.Stop();
+        Assert.True(BingoClientSocketConnectionManager.Instance.Connection == null); // closed and destroyed
+        Assert.Contains("click /Scene/UI/WaitForConnection/Ok", game.Do("show"));
+    }
 }
 
 public class JobARoundCycle

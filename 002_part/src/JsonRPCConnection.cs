@@ -619,6 +619,7 @@ public class JsonRPCConnection : MonoBehaviour
                     }
                 }
             }
+            else client.Close();
         }
         catch (Exception e)
         {
