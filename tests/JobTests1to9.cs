@@ -87,7 +87,7 @@ public class JobASignIn
         using var game = new Game(startServer: false);
         var server = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, BingoClientSocketConnectionManager.Instance.ListenPort);
         server.Start();
-        var accepted = server.AcceptSocketAsync(); // the game waits in Connect for the first read
+        var accepted = server.AcceptSocketAsync();
         accepted.ContinueWith(t => t.Result.Shutdown(System.Net.Sockets.SocketShutdown.Send)); // a stopped server's end of stream
         game.Run(10);
         using var socket = accepted.Result;
@@ -140,6 +140,10 @@ public class JobABuyCards
 
         game.Until(() => game.Text(JobA.Gold) == "106", what: "4 gold paid");
         Assert.True(game.Shown(JobA.Buy + "Step2/WaitingRound"));
+        int Seconds() => int.Parse(Regex.Match(game.Text("/Scene/UI/CountDown/Label"), @"(\d+) segundo").Groups[1].Value);
+        var left = Seconds();
+        game.Run(3);
+        Assert.InRange(left - Seconds(), 2, 4); // one countdown after the buy's own: a second a second
         var cards = game.Client.UIInterfaceScript.Cards;
         Assert.Equal(2, cards.Count);
         Assert.All(cards, c => Assert.True(c.Id.HasValue && c.Numbers.Count == 15 && c.Numbers.All(n => n.Id.HasValue) && c.Prizes.Count > 0));
@@ -292,9 +296,9 @@ public class JobAStore
 {
     const string Store = "/Scene/UI/Store/";
 
-    static Game StoreOpen()
+    static Game StoreOpen(Game game = null)
     {
-        var game = JobA.ReadyToBuy(Game.Options(), 1);
+        game ??= JobA.ReadyToBuy(Game.Options(), 1);
         JobA.Click(game, "/Scene/UI/Main/StoreGold");
         game.Until(() => game.Shown(Store + "Step1") && game.Text(Store + "Step1/200gold/Price") != "", what: "store prices");
         return game;
@@ -323,10 +327,15 @@ public class JobAStore
     public void PaidBuyIsDepositedInTheWallet()
     {
         using var game = StoreOpen();
+        JobA.Click(game, Store + "Close");
+        game.Until(() => !game.Shown(Store + "Step1"), what: "store closed");
+        StoreOpen(game); // opened a second time
         IAPPlugin.AnswerPaid = true;
         JobA.Click(game, Store + "Step1/200gold");
         game.Until(() => game.Text(JobA.Gold) == "310", what: "200 gold deposited");
         Assert.Equal("Sua compra foi finalizada com sucesso!", game.Text("/Scene/UI/StoreWindow/Label"));
+        game.Run(2);
+        Assert.DoesNotContain(game.Client.Netlog, l => l.Contains("duplicate")); // deposited once, not sent again
     }
 }
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -137,6 +137,15 @@ public class RulePowerUps
         var path = $"/Scene/UI/Cards/Card1/Card(Clone)/R{empty.Y}C{empty.X}/{empty.NumberGameObject.name}";
         Assert.Equal(new[] { "24:5" }, Play.Sent(() => Assert.StartsWith("clicked", game.Do("click " + path))));
     }
+
+    [Fact]
+    public void APowerUpMissingFromTheInventoryIsNotSpent()
+    {
+        using var game = Play.Ready();
+        game.Until(() => game.Client.Inventory != null, 10, "inventory");
+        game.Client.Inventory.RemoveAll(i => i.PrizeId == 10);
+        Assert.Empty(Play.Calls(() => game.Client.UsePowerUp(10, 2, 1, 1)));
+    }
 }
 
 public class RuleJsonRpc
@@ -147,15 +156,9 @@ public class RuleJsonRpc
         using var game = new Game(startServer: false);
         using var listener = new TcpListener(IPAddress.Loopback, BingoClientSocketConnectionManager.Instance.ListenPort);
         listener.Start();
-        Socket accepted = null; // as the server stand-in, it speaks first: the game's connect waits for a first message
-        new Thread(() =>
-        {
-            var socket = listener.AcceptSocket();
-            socket.Send(Encoding.UTF8.GetBytes(J("{'jsonrpc':'2.0','method':'users_online','params':[{'users_online':3}],'jid':0}")));
-            Volatile.Write(ref accepted, socket);
-        }) { IsBackground = true }.Start();
-        game.Until(() => Volatile.Read(ref accepted) != null, 10, "the game's connection");
-        using var server = new Peer(game, accepted);
+        var accepted = listener.AcceptSocketAsync(); // a server that says nothing first: the game's frames go on
+        Assert.True(Task.Run(() => game.Until(() => accepted.IsCompleted, 10, "the game's connection")).Wait(20000), "the game froze in connect");
+        using var server = new Peer(game, accepted.Result);
         var connect = server.Next("connect");
         Assert.Equal(100001L, (long)connect["params"][0]["fb_user_id"]);
 
@@ -166,9 +169,10 @@ public class RuleJsonRpc
 
         // a call split over two writes
         server.Split(J("{'jsonrpc':'2.0','method':'registration_ok','params':[],'jid':8}"), 20);
-        server.Send(Answer(server.Next("connect"), "{'server_response':'ok','session_id':'s1','wallets':[{'wallet_id':2,'amount':77}],'level':{'id':4,'xp':400},'server_state':{'server_state':'finishing','seconds':0}}"));
+        server.Send(Answer(server.Next("connect"), "{'server_response':'ok','session_id':'s1','wallets':[{'wallet_id':2,'amount':77}],'level':{'id':4,'xp':400,'name':'Terror do Bingo'},'server_state':{'server_state':'finishing','seconds':0}}"));
         game.Until(() => game.Text("/Scene/UI/Main/Gold/Amount") == "77", 20, "the connect answer");
         Assert.Equal("4", game.Text("/Scene/UI/Main/XP/Level"));
+        Assert.DoesNotContain(game.Client.Netlog, l => l.StartsWith("Error Processing Request")); // "error" in a name is no error answer
 
         // an error answer is logged, and the answers after it are still read
         server.Send(J("{'jsonrpc':'2.0','error':{'code':-32000,'message':'fora do ar'},'jid':" + server.Next("server_status")["jid"] + "}"));

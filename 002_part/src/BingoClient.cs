@@ -499,7 +499,7 @@ public class BingoClient : MonoBehaviour
     public void UsePowerUp(int? powerUpId,int? target, int? targetId, decimal amount)
     {
         int? inventoryId = null;
-        inventoryId = Inventory.FirstOrDefault(i => i.PrizeId == powerUpId).Id;
+        inventoryId = Inventory.FirstOrDefault(i => i.PrizeId == powerUpId)?.Id;
         if (!inventoryId.HasValue)
             return;
         BingoClientSocketConnectionManager.Instance.Connection.RPCCall("powerup", typeof(PowerUpResponse), new PowerUp { SessionId = ConnectedSession, Amount = amount, Target = target, RefId = targetId, InventoryId = inventoryId });
@@ -619,7 +619,8 @@ public class BingoClient : MonoBehaviour
             {
                 // Inicia o contador do tempo da próxima rodada.
                 _secondsleft = Convert.ToInt32(ServerCurrentState.Seconds);
-                StartCoroutine(NextRoundCountDownSeconds());
+                StopCoroutine("NextRoundCountDownSeconds");
+                StartCoroutine("NextRoundCountDownSeconds");
             }
             else
             {
@@ -690,7 +691,7 @@ public class BingoClient : MonoBehaviour
         ServerCurrentState = connectionResponse.ServerState;
         if (connectionResponse.ServerResponse == "wait" && (connectionResponse.Seconds.HasValue) && (connectionResponse.Seconds.Value > 0))
         {
-            StartCoroutine(WaitConnect(Convert.ToInt32(connectionResponse.Seconds)));
+            StartCoroutine("WaitConnect", Convert.ToInt32(connectionResponse.Seconds));
             return;
         }
 
@@ -832,7 +833,10 @@ public class BingoClient : MonoBehaviour
             _steps = buyResponse.Steps;
             _secondsleft = Convert.ToInt32(buyResponse.Seconds);
             if (buyResponse.Seconds.HasValue && buyResponse.Seconds.Value > 0)
-                StartCoroutine(NextRoundCountDownSeconds());
+            {
+                StopCoroutine("NextRoundCountDownSeconds");
+                StartCoroutine("NextRoundCountDownSeconds");
+            }
 
             RaiseCanAcessStore(false);
             UpdateWallets();
@@ -852,7 +856,7 @@ public class BingoClient : MonoBehaviour
         if (_secondsleft > 1)
         {
             _secondsleft--;
-            StartCoroutine(NextRoundCountDownSeconds());
+            StartCoroutine("NextRoundCountDownSeconds");
         }
         else
             RaiseRoundCountDown(string.Empty);

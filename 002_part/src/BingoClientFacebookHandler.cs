@@ -115,7 +115,7 @@ public class BingoClientFacebookHandler : MonoBehaviour
 
     void CallbackFBLogin(ILoginResult result)
     {
-        if (!string.IsNullOrEmpty(result.Error))
+        if (!string.IsNullOrEmpty(result.Error) || result.Cancelled)
         {
             Debug.Log("Error Response (FBLogin):\n" + result.Error + "\n " + result.RawResult);
             if (onFacebookConnectedFailed != null)
@@ -149,7 +149,8 @@ public class BingoClientFacebookHandler : MonoBehaviour
     {
         FB.LogOut();
         Instance.FacebookData = null;
-        BingoClientSocketConnectionManager.Instance.Connection.Disconnect();
+        if (BingoClientSocketConnectionManager.Instance.Connection != null)
+            BingoClientSocketConnectionManager.Instance.Connection.Disconnect();
         BingoClientSocketConnectionManager.Instance.BcTcpConnected = false;
     }
 

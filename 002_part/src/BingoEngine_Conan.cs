@@ -835,6 +835,12 @@ public class BingoEngine_Conan : MonoBehaviour, IBingoUIInterface
 
         if (IAPPlugin.IAPPluginListenerGO == null) return false; // falha ao iniciar, nao tem a instancia do gameobject
 
+        IAPPluginListener.Instance.OnBuying -= BingoClientScript.OnBuying;
+        IAPPluginListener.Instance.OnBuyProductError -= BingoClientScript.OnBuyProductError;
+        IAPPluginListener.Instance.OnBuyProductSuccess -= BingoClientScript.OnBuyProductSuccess;
+        IAPPluginListener.Instance.OnCompleteBuy -= BingoClientScript.OnCompleteBuy;
+        IAPPluginListener.Instance.OnLoadStoreError -= BingoClientScript.OnLoadStoreError;
+        IAPPluginListener.Instance.OnLoadStoreSuccess -= BingoClientScript.OnLoadStoreSuccess;
         IAPPluginListener.Instance.OnBuying += BingoClientScript.OnBuying;
         IAPPluginListener.Instance.OnBuyProductError += BingoClientScript.OnBuyProductError;
         IAPPluginListener.Instance.OnBuyProductSuccess += BingoClientScript.OnBuyProductSuccess;

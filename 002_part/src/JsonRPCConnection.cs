@@ -263,6 +263,8 @@ public class JsonRPCConnection : MonoBehaviour
             {
                 Script.Netlog.Add(string.Format("Error Connecting to a server: {0} . Trying to reconnect.", e.Message));
             }
+            _isConnecting = false;
+            ConnectionSocket = null;
         }
     }
 
@@ -279,6 +281,7 @@ public class JsonRPCConnection : MonoBehaviour
             }
             Debug.Log("Socket connected to : " + client.RemoteEndPoint);
             RaiseOnConnected();
+            connectDone.Set();
             Receive(ConnectionSocket);
             receiveDone.WaitOne();
         }
@@ -287,7 +290,10 @@ public class JsonRPCConnection : MonoBehaviour
             Debug.Log("Error connecting " + e.ToString());
             RaiseOnConnectError();
         }
-        connectDone.Set();
+        finally
+        {
+            connectDone.Set();
+        }
     }
 
     public void ProcessRPCQueue()
@@ -308,11 +314,12 @@ public class JsonRPCConnection : MonoBehaviour
             }
         }
 
-        var processingstr = RPCResultQueue[0];
+        string processingstr = null;
         try
         {
             lock (RPCResultQueue)
             {
+                processingstr = RPCResultQueue[0];
                 if (string.IsNullOrEmpty(processingstr))
                 {
                     return;
@@ -340,7 +347,10 @@ public class JsonRPCConnection : MonoBehaviour
                 Script.Netlog.Add(string.Format("Error Processing Request: {0} {1} ", e.Message, e.InnerException != null ? e.InnerException.Message : string.Empty));
             }
         }
-        RPCResultQueue.RemoveAt(0);
+        lock (RPCResultQueue)
+        {
+            RPCResultQueue.RemoveAt(0);
+        }
     }
 
     void _rpcCall(int jid, string method, Type typeResponseData, params object[] param)
@@ -408,7 +418,7 @@ public class JsonRPCConnection : MonoBehaviour
         string rpclog = rpcresult.Clone() as string;
         Debug.Log("rpcprocess: " + rpclog);
         var jId = ReturnIndexfromRpc(rpclog);
-        if (rpclog.Contains("method"))
+        if (rpclog.Contains("\"method\":"))
         {
             string jrMethod = ReturnMethodNamefromRpc(rpcresult);
             var md = Script.GetType()
@@ -459,7 +469,7 @@ public class JsonRPCConnection : MonoBehaviour
                 }
             }
         }
-        if (rpclog.Contains("result"))
+        if (rpclog.Contains("\"result\":"))
         {
             var mtype = GetTypeById(jId);
             if (mtype == null)
@@ -494,7 +504,7 @@ public class JsonRPCConnection : MonoBehaviour
                 }
             }
         }
-        if (rpclog.Contains("error"))
+        if (rpclog.Contains("\"error\":"))
         {
             MethodType mtype = GetTypeById(ReturnIndexfromRpc(rpclog));
             if (mtype == null)

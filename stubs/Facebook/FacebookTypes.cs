@@ -19,6 +19,8 @@ namespace Facebook.Unity
         string Error { get; }
 
         string RawResult { get; }
+
+        bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
@@ -38,6 +40,8 @@ namespace Facebook.Unity
         public string Error { get; set; }
 
         public string RawResult { get; set; }
+
+        public bool Cancelled { get; set; }
     }
 
     public class AccessToken

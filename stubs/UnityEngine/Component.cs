@@ -55,6 +55,10 @@ namespace UnityEngine
             return c;
         }
 
+        // The coroutine of the method of that name, with its one argument if a value is given.
+        public Coroutine StartCoroutine(string methodName, object value = null) =>
+            StartCoroutine((IEnumerator)UnityHost.FindMethod(GetType(), methodName, value != null).Invoke(this, value != null ? new[] { value } : null));
+
         // Stops the coroutines whose iterator method has that name.
         public void StopCoroutine(string methodName) => UnityHost.StopCoroutines(this, methodName);
     }
