@@ -14,10 +14,12 @@ static class JobA
     public const string Summary = "/Scene/UI/Banners/RoundSummary";
 
     // Signed in, the daily and fidelity banners gone (their coin in the gold wallet), the buy screen with its prices,
-    // and the number of cards chosen.
-    public static Game ReadyToBuy(ServerOptions options, int cards)
+    // and the number of cards chosen; scene, if given, changes the scene before sign-in.
+    public static Game ReadyToBuy(ServerOptions options, int cards, Action<Game> scene = null)
     {
-        var game = new Game(options).SignedIn();
+        var game = new Game(options);
+        scene?.Invoke(game);
+        game.SignedIn();
         game.Until(() => game.Shown(Buy + "Step1") && game.Text(Buy + "Step1/Price1") != "" && game.Text(Gold) == "110"
                          && !game.Shown("/Scene/UI/Banners/DailyBonus") && !game.Shown("/Scene/UI/Banners/FidelityBonus"), what: "buy screen");
         Click(game, Buy + "Step1/Quantity" + cards);
@@ -185,7 +187,8 @@ public class JobAPowerUps
     [Fact]
     public void PutOnCardAndRoundTakeBackSpentOnBuy()
     {
-        using var game = JobA.ReadyToBuy(Game.Options(), 2);
+        // The power-up table also holds a title, a child without a power-up button.
+        using var game = JobA.ReadyToBuy(Game.Options(), 2, g => new GameObject("Title").transform.parent = g.Find(JobA.Tabs + "PowerUps").transform);
         string pw = JobA.Tabs + "PowerUps/", slots = JobA.Tabs + "Slots/";
         Assert.All(new[] { "QuadrupleLucky", "HintNumber", "AutoMarker" }, p => Assert.Equal("x1", game.Text(pw + p + "/Quantity")));
 

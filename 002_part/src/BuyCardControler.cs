@@ -418,11 +418,11 @@ public class BuyCardControler : MonoBehaviour
 
             for (var p = 0; p < TableOfTabPowerUps.gameObject.transform.childCount; p++)
             {
-                ListPW.Add(TableOfTabPowerUps.gameObject.transform.GetChild(p).gameObject);
-
                 ButtonPowerUp buttonPWUi = TableOfTabPowerUps.gameObject.transform.GetChild(p).GetComponent<ButtonPowerUp>();
                 if (buttonPWUi == null)
                     continue;
+
+                ListPW.Add(TableOfTabPowerUps.gameObject.transform.GetChild(p).gameObject);
 
                 var total = 0;
                 var item = _inventoryItems.FirstOrDefault(ii => ii.PrizeId == buttonPWUi.PowerUpId);
