@@ -232,6 +232,33 @@ public class JobAMark
         game.Until(() => JobA.Marked(hit), what: "marked");
         game.Until(() => JobA.XpBar(game) >= 0.05f, what: "the number's 5 XP reach the wallet");
     }
+
+    [Fact]
+    public void ACardSetAgainKeepsOneSetOfHandlersAndIconsAndItsMarks()
+    {
+        using var game = JobA.ReadyToBuy(Game.Options(listening: 3), 1);
+        JobA.Click(game, JobA.Tabs + "Confirm");
+        game.Until(() => game.Shown("/Scene/UI/Round"), what: "round running");
+        var card = game.Find("/Scene/UI/Cards/Card1/Card(Clone)");
+        var controler = card.GetComponent<CardControler>();
+        int Icons() => JobA.Children(card).Sum(frame => frame.transform.childCount); // the number and the prize coins
+        var icons = Icons();
+        controler.Card = controler.Card; // as when a card is restored
+        Assert.Equal(icons, Icons());
+        var ballSorted = (Delegate)typeof(BingoClient).GetField("OnBallSorted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.Client);
+        Assert.Single(ballSorted.GetInvocationList(), d => d.Target == controler);
+
+        game.Until(() => JobA.Numbers(game).Any(n => JobA.Drawn(game).Contains(JobA.Label(n))), 300, "a drawn number on the card");
+        var hit = JobA.Numbers(game).First(n => JobA.Drawn(game).Contains(JobA.Label(n)));
+        JobA.Click(game, JobA.Path(hit));
+        game.Until(() => JobA.XpBar(game) >= 0.05f, what: "the number's XP");
+        Assert.Single(JobA.Children(hit), c => c.name == "RightClickEffect(Clone)"); // one mark request, one response handled
+        Assert.False(hit.GetComponent<Collider>().enabled);
+
+        controler.Card = controler.Card;
+        Assert.True(JobA.Marked(hit));
+        Assert.False(hit.GetComponent<Collider>().enabled);
+    }
 }
 
 public class JobALinesAndBingo

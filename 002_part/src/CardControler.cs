@@ -89,6 +89,7 @@ public class CardControler: MonoBehaviour
         set
         {
             _card = value;
+            BingoClientScript.OnBallSorted -= OnBallSorted;
             BingoClientScript.OnBallSorted += OnBallSorted;
             SetNumbers();
         }
@@ -178,6 +179,9 @@ public class CardControler: MonoBehaviour
             {
                 NumberButtonControl ncs = frameNumberGameObject.NumberGameObject.GetComponentInChildren<NumberButtonControl>();
                 ncs.Number = null;
+                for (int c = frameNumberGameObject.NumberBackgroundParent.transform.childCount - 1; c >= 0; c--)
+                    if (frameNumberGameObject.NumberBackgroundParent.transform.GetChild(c).gameObject != frameNumberGameObject.NumberGameObject)
+                        Destroy(frameNumberGameObject.NumberBackgroundParent.transform.GetChild(c).gameObject);
             }
         }
 
@@ -188,8 +192,10 @@ public class CardControler: MonoBehaviour
             {
                 NumberButtonControl ncs = NumberToModify.NumberGameObject.GetComponentInChildren<NumberButtonControl>();                            
 
+                ncs.OnNumberClicked -= BingoClientScript.OnNumberClicked;
                 ncs.OnNumberClicked += BingoClientScript.OnNumberClicked;
                 ncs.OnNumberMarked += BingoClientScript.UIInterfaceScript.OnNumberMarked;
+                BingoClientScript.OnMarkResponse -= ncs.OnMarkResponse;
                 BingoClientScript.OnMarkResponse += ncs.OnMarkResponse;
 
                 ncs.Number = number;

@@ -126,6 +126,7 @@ public class NumberButtonControl : MonoBehaviour {
                 NumberLabel.color = new Color(NumberLabel.color.r, NumberLabel.color.g, NumberLabel.color.b, (float)0.4);
                 DisableNumber();
                 IconMarked.SetActive(true);
+                return;
             }
         }
         GetComponent<UIButtonColor>().enabled = true;
