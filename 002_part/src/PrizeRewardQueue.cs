@@ -9,7 +9,8 @@ public class PrizeRewardQueue : MonoBehaviour{
 	private List<GameObject> _prizeRewardQueue;
 	
 	void Start () {
-		_prizeRewardQueue = new List<GameObject>();
+		if(_prizeRewardQueue == null)
+			_prizeRewardQueue = new List<GameObject>();
 	}
 	
 	public void AddToQueue(GameObject prizeReward) {
@@ -21,8 +22,9 @@ public class PrizeRewardQueue : MonoBehaviour{
 			_prizeRewardQueue.Add(prizeReward);
 			
 		} else {
-			//if it's  null, create a new list
+			//if it's  null, create a new list and queue the prize reward in it
 			_prizeRewardQueue = new List<GameObject>();
+			AddToQueue(prizeReward);
 		}
 	}
 	
