@@ -22,7 +22,8 @@ public class PrizeUIQueueManager : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		_prizeUI = new List<GameObject>();
+		if (_prizeUI == null)
+			_prizeUI = new List<GameObject>();
 		_timeLeft = 0;
 	}
 
@@ -49,6 +50,8 @@ public class PrizeUIQueueManager : MonoBehaviour
 
 				_prizeUI.RemoveAt(0);
 			}
+			else if (go == null)
+				_prizeUI.RemoveAt(0);
 
 		}
 	}
