@@ -109,7 +109,7 @@ public class BuyCardControler : MonoBehaviour
             BuyStep01.transform.localScale = new Vector3(1f, 1f, 1f);
 
             BuyStep02.transform.localPosition = new Vector3(260f, 0f, 0f);
-            BuyStep02.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
+            BuyStep02.transform.localRotation = Quaternion.Euler(0f, 10f, 0f);
             BuyStep02.transform.localScale = new Vector3(1f, 1f, 1f);
         }
         else
