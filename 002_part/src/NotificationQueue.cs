@@ -73,7 +73,7 @@ public class NotificationQueue : MonoBehaviour{
 				_notificationItems.RemoveAt(0);
 			}
 			
-			UserNameLabel.text = _currentNotificatioItem.FBFriend.Name;
+			UserNameLabel.text = _currentNotificatioItem.FBFriend != null ? _currentNotificatioItem.FBFriend.Name : string.Empty;
 			
 			PhotoTexture.mainTexture = null;
 			if(_currentNotificatioItem.FBFriend != null && _currentNotificatioItem.FBFriend.WebTexture
