@@ -36,6 +36,8 @@ public class StoreInventoryPowerUp : MonoBehaviour
 
 		if (inventoryItem != null)
 			Quantity = Convert.ToInt32(inventoryItem.Quantity);
+		else
+			Quantity = 0;
 
 	}
 
