@@ -34,7 +34,8 @@ public class WhileWait : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(HideEffect());
+			if (gameObject.activeInHierarchy)
+				StartCoroutine(HideEffect());
 
 		}
 	}
