@@ -54,8 +54,12 @@ public class WebTextureLoader : MonoBehaviour
 
 	public IEnumerator LoadTextureCR()
 	{
+		if (_www != null)
+			_www.Dispose();
 		_www = new WWW(_textureURL);
 		yield return _www;
+		if (!string.IsNullOrEmpty(_www.error))
+			yield break;
 		Texture.mainTexture = _www.texture;
 		Texture.MakePixelPerfect();
 		Texture.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);

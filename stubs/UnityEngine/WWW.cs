@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW (UnityEngine): no network here; a local file path or file:// URL loads its bytes
-// into a Texture2D, anything else completes at once with a blank texture.
+// into a Texture2D, anything else completes at once with a blank texture; so there is never an error, and
+// Dispose has nothing to release.
 using System;
 using System.IO;
 
@@ -24,5 +25,10 @@ namespace UnityEngine
 
         public bool isDone => true;
         public Texture2D texture { get; }
+        public string error => null;
+
+        public void Dispose()
+        {
+        }
     }
 }
