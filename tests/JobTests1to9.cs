@@ -14,10 +14,12 @@ static class JobA
     public const string Summary = "/Scene/UI/Banners/RoundSummary";
 
     // Signed in, the daily and fidelity banners gone (their coin in the gold wallet), the buy screen with its prices,
-    // and the number of cards chosen.
-    public static Game ReadyToBuy(ServerOptions options, int cards)
+    // and the number of cards chosen; scene, if given, changes the scene before sign-in.
+    public static Game ReadyToBuy(ServerOptions options, int cards, Action<Game> scene = null)
     {
-        var game = new Game(options).SignedIn();
+        var game = new Game(options);
+        scene?.Invoke(game);
+        game.SignedIn();
         game.Until(() => game.Shown(Buy + "Step1") && game.Text(Buy + "Step1/Price1") != "" && game.Text(Gold) == "110"
                          && !game.Shown("/Scene/UI/Banners/DailyBonus") && !game.Shown("/Scene/UI/Banners/FidelityBonus"), what: "buy screen");
         Click(game, Buy + "Step1/Quantity" + cards);
@@ -189,7 +191,8 @@ public class JobAPowerUps
     [Fact]
     public void PutOnCardAndRoundTakeBackSpentOnBuy()
     {
-        using var game = JobA.ReadyToBuy(Game.Options(), 2);
+        // The power-up table also holds a title, a child without a power-up button.
+        using var game = JobA.ReadyToBuy(Game.Options(), 2, g => new GameObject("Title").transform.parent = g.Find(JobA.Tabs + "PowerUps").transform);
         string pw = JobA.Tabs + "PowerUps/", slots = JobA.Tabs + "Slots/";
         Assert.All(new[] { "QuadrupleLucky", "HintNumber", "AutoMarker" }, p => Assert.Equal("x1", game.Text(pw + p + "/Quantity")));
 
@@ -232,6 +235,33 @@ public class JobAMark
         JobA.Click(game, JobA.Path(hit));
         game.Until(() => JobA.Marked(hit), what: "marked");
         game.Until(() => JobA.XpBar(game) >= 0.05f, what: "the number's 5 XP reach the wallet");
+    }
+
+    [Fact]
+    public void ACardSetAgainKeepsOneSetOfHandlersAndIconsAndItsMarks()
+    {
+        using var game = JobA.ReadyToBuy(Game.Options(listening: 3), 1);
+        JobA.Click(game, JobA.Tabs + "Confirm");
+        game.Until(() => game.Shown("/Scene/UI/Round"), what: "round running");
+        var card = game.Find("/Scene/UI/Cards/Card1/Card(Clone)");
+        var controler = card.GetComponent<CardControler>();
+        int Icons() => JobA.Children(card).Sum(frame => frame.transform.childCount); // the number and the prize coins
+        var icons = Icons();
+        controler.Card = controler.Card; // as when a card is restored
+        Assert.Equal(icons, Icons());
+        var ballSorted = (Delegate)typeof(BingoClient).GetField("OnBallSorted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.Client);
+        Assert.Single(ballSorted.GetInvocationList(), d => d.Target == controler);
+
+        game.Until(() => JobA.Numbers(game).Any(n => JobA.Drawn(game).Contains(JobA.Label(n))), 300, "a drawn number on the card");
+        var hit = JobA.Numbers(game).First(n => JobA.Drawn(game).Contains(JobA.Label(n)));
+        JobA.Click(game, JobA.Path(hit));
+        game.Until(() => JobA.XpBar(game) >= 0.05f, what: "the number's XP");
+        Assert.Single(JobA.Children(hit), c => c.name == "RightClickEffect(Clone)"); // one mark request, one response handled
+        Assert.False(hit.GetComponent<Collider>().enabled);
+
+        controler.Card = controler.Card;
+        Assert.True(JobA.Marked(hit));
+        Assert.False(hit.GetComponent<Collider>().enabled);
     }
 }
 
