@@ -91,10 +91,10 @@ public class JobASignIn
         server.Start();
         var accepted = server.AcceptSocketAsync();
         accepted.ContinueWith(t => t.Result.Shutdown(System.Net.Sockets.SocketShutdown.Send)); // a stopped server's end of stream
+        game.Until(() => accepted.IsCompleted && BingoClientSocketConnectionManager.Instance.Connection == null, what: "the connection closed and destroyed");
         game.Run(10);
         using var socket = accepted.Result;
         server.Stop();
-        Assert.True(BingoClientSocketConnectionManager.Instance.Connection == null); // closed and destroyed
         Assert.Contains("click /Scene/UI/WaitForConnection/Ok", game.Do("show"));
     }
 }
