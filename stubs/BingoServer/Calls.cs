@@ -211,7 +211,7 @@ namespace BingoServer
 
         void Registered(Conn c, FacebookUserData data)
         {
-            var user = new User { FbId = c.PendingFbId, Name = Clean(data.Name ?? data.FirstName ?? c.PendingFbId) };
+            var user = new User { FbId = c.PendingFbId, Name = data.Name ?? data.FirstName ?? c.PendingFbId };
             c.PendingFbId = null;
             if (!_users.ContainsKey(user.FbId))
             {
@@ -223,12 +223,6 @@ namespace BingoServer
             }
             Log("#" + c.No + " registered " + user.FbId + " " + user.Name + " -> registration_ok");
             Call(c, "registration_ok", null);
-        }
-
-        // No text the server sends may hold the words JsonRPCConnection looks for.
-        static string Clean(string text)
-        {
-            return text.Replace("method", "m.").Replace("result", "r.").Replace("error", "e.");
         }
 
         Level LevelOf(User user)
