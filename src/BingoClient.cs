@@ -380,7 +380,7 @@ public class BingoClient : MonoBehaviour
             var width = Screen.width;
             var height = Screen.height;
 
-            if (((float)width / (float)height) <= (4f / 3f))
+            if (((float)width / height) <= (4f / 3f))
             {
                 CardParents.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
                 HelpWindowUI.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);

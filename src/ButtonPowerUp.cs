@@ -55,7 +55,7 @@ public class ButtonPowerUp : MonoBehaviour
         if (current.PowerUpObject != null)
             GiveBack(current);
 
-        var copy = (GameObject)Instantiate(gameObject);
+        var copy = Instantiate(gameObject);
         copy.transform.parent = current.ParentObject.transform;
         copy.transform.localPosition = Vector3.zero;
         copy.transform.localScale = new Vector3(1, 1, 1);

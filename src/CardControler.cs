@@ -208,7 +208,7 @@ public class CardControler: MonoBehaviour
                         poweruCardRef = PowerUps.Where(pu => pu.Id == currenctPrize.PrizeId).Select(pu => pu.PowerUp).FirstOrDefault();
                     if (poweruCardRef != null)
                     {
-                        GameObject powerup = (GameObject)Instantiate(poweruCardRef);
+                        GameObject powerup = Instantiate(poweruCardRef);
                         powerup.transform.parent = NumberToModify.NumberGameObject.transform.parent;
                         powerup.transform.localPosition = Vector3.zero;
                         powerup.transform.localScale = new Vector3(1, 1, 1);
@@ -217,7 +217,7 @@ public class CardControler: MonoBehaviour
                     {
                         if (_card.Prizes.Count(p => p.WalletId == 2 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
-                            GameObject coin = (GameObject)Instantiate(GoldenCoin);
+                            GameObject coin = Instantiate(GoldenCoin);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
                             coin.transform.localPosition = Vector3.zero;
                             coin.transform.localScale = new Vector3(1, 1, 1);
@@ -225,7 +225,7 @@ public class CardControler: MonoBehaviour
 
                         if (_card.Prizes.Count(p => p.WalletId == 3 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
-                            GameObject coin = (GameObject)Instantiate(FourLeafClover);
+                            GameObject coin = Instantiate(FourLeafClover);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
                             coin.transform.localPosition = Vector3.zero;
                             coin.transform.localScale = new Vector3(1, 1, 1);
@@ -233,7 +233,7 @@ public class CardControler: MonoBehaviour
 
                         if (_card.Prizes.Count(p => p.WalletId == 4 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
-                            GameObject coin = (GameObject)Instantiate(XP);
+                            GameObject coin = Instantiate(XP);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
                             coin.transform.localPosition = Vector3.zero;
                             coin.transform.localScale = new Vector3(1, 1, 1);
@@ -241,7 +241,7 @@ public class CardControler: MonoBehaviour
 
                         if (_card.Prizes.Count(p => p.WalletId == 1 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
-                            GameObject coin = (GameObject)Instantiate(PlatinumCoin);
+                            GameObject coin = Instantiate(PlatinumCoin);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
                             coin.transform.localPosition = Vector3.zero;
                             coin.transform.localScale = new Vector3(1, 1, 1);
@@ -255,7 +255,7 @@ public class CardControler: MonoBehaviour
         {
             NumberButtonControl numberScript = FrameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();            
 
-            if ((numberScript.Number != null && _card.Numbers.All(n => (object)n != (object)numberScript.Number)) ||
+            if ((numberScript.Number != null && _card.Numbers.All(n => n != numberScript.Number)) ||
                 numberScript.Number == null)            
            {
                 numberScript.Number = null;                

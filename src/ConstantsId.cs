@@ -25,9 +25,9 @@ internal class ConstantsId{
 
 
 	// CASH TARGETS
-	public const int TargetCard = (int)  1;	// si target = 1; should reward to card
-	public const int TargetRound = (int) 2;	// si target = 2; should reward to round
-	public const int TargetWallet = (int) 3;// si target = 3; should reward for wallet
+	public const int TargetCard = 1;	// si target = 1; should reward to card
+	public const int TargetRound = 2;	// si target = 2; should reward to round
+	public const int TargetWallet = 3;// si target = 3; should reward for wallet
 
 	// PRIZES
 	public const int PrizeIdBingo = 1;

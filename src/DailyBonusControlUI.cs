@@ -42,13 +42,13 @@ public class DailyBonusControlUI : MonoBehaviour
 
     private void OnDisable()
     {
-        GameObject prizeRewardUI = (GameObject)Instantiate(PrizeRewardUI);
+        GameObject prizeRewardUI = Instantiate(PrizeRewardUI);
         prizeRewardUI.transform.parent = BingoClientScript.WalletGold.transform;
         prizeRewardUI.GetComponent<PrizeReward>().BingoClientScript = BingoClientScript;                                
         prizeRewardUI.GetComponent<PrizeReward>().WalletId = 2;
         prizeRewardUI.GetComponent<PrizeReward>().Amount = BingoClientScript.DaliyCredit.Amount;
         
-        GameObject icon = (GameObject)Instantiate(Icon);
+        GameObject icon = Instantiate(Icon);
         icon.transform.parent = prizeRewardUI.GetComponent<PrizeReward>().IconParent.transform;
         icon.transform.localPosition = Vector3.zero;
         icon.transform.localScale = new Vector3(1, 1, 1);

@@ -88,13 +88,13 @@ public class FidelityBonusUI : MonoBehaviour
             (BingoClientScript.FidelityCredit.ToGo == null || BingoClientScript.FidelityCredit.ToGo != 0))
             return;
 
-        GameObject prizeRewardUI = (GameObject)Instantiate(PrizeRewardUI);
+        GameObject prizeRewardUI = Instantiate(PrizeRewardUI);
         prizeRewardUI.transform.parent = BingoClientScript.WalletPlatinum.transform;
         prizeRewardUI.GetComponent<PrizeReward>().BingoClientScript = BingoClientScript;                                
         prizeRewardUI.GetComponent<PrizeReward>().WalletId = 1;
         prizeRewardUI.GetComponent<PrizeReward>().Amount = BingoClientScript.FidelityCredit.Amount;
 
-        GameObject icon = (GameObject)Instantiate(Icon);
+        GameObject icon = Instantiate(Icon);
         icon.transform.parent = prizeRewardUI.GetComponent<PrizeReward>().IconParent.transform;
         icon.transform.localPosition = Vector3.zero;
         icon.transform.localScale = new Vector3(1, 1, 1);

@@ -42,8 +42,7 @@ public class LogWindow : MonoBehaviour
 	public void ScrollChange()
 	{
 		var countPage = (decimal) ((_sb.Count() - 1)/Linesforpage + 1);
-		var valueCurrent = Convert.ToDecimal(countPage
-			*Convert.ToDecimal(UIProgressBar.current.value));
+		var valueCurrent = countPage*Convert.ToDecimal(UIProgressBar.current.value);
 		_page = Math.Min(Convert.ToInt32(Math.Truncate(valueCurrent)) + 1, Convert.ToInt32(countPage));
 
 		SetText();

@@ -119,11 +119,11 @@ public class NumberButtonControl : MonoBehaviour {
                     prefabNumberUI = CardControlerScript.ExtraBall4;
                 }
 				
-				prefabNumberUI = UnityEngine.Object.Instantiate(prefabNumberUI) as GameObject;
+				prefabNumberUI = Instantiate(prefabNumberUI);
                 prefabNumberUI.transform.parent = gameObject.transform.parent;
                 prefabNumberUI.transform.localPosition = new Vector3(0, 0, -1.7f);
                 prefabNumberUI.transform.localScale = new Vector3(1, 1, 1);
-                NumberLabel.color = new Color(NumberLabel.color.r, NumberLabel.color.g, NumberLabel.color.b, (float)0.4);
+                NumberLabel.color = new Color(NumberLabel.color.r, NumberLabel.color.g, NumberLabel.color.b, 0.4f);
                 DisableNumber();
                 IconMarked.SetActive(true);
                 return;
@@ -140,7 +140,7 @@ public class NumberButtonControl : MonoBehaviour {
 
 		if(Card.Miner && _number == null)
 		{
-			GameObject prefabNumberUI = UnityEngine.Object.Instantiate(CardControlerScript.Miner) as GameObject;
+			GameObject prefabNumberUI = Instantiate(CardControlerScript.Miner);
 			prefabNumberUI.transform.parent = gameObject.transform.parent;
 			prefabNumberUI.transform.localPosition = new Vector3(0, 0, -1.7f);
 			prefabNumberUI.transform.localScale = new Vector3(1, 1, 1);
@@ -151,7 +151,7 @@ public class NumberButtonControl : MonoBehaviour {
     {
         if (!_number.Marked && Card.NumberHint)
         {
-            _sortedEffect = Instantiate(SortedEffect) as ParticleSystem;
+            _sortedEffect = Instantiate(SortedEffect);
 
             _sortedEffect.transform.parent = transform;
             _sortedEffect.transform.localPosition = new Vector3(0, 0, -5.0f);
@@ -183,12 +183,12 @@ public class NumberButtonControl : MonoBehaviour {
 
     public void MarkNumber()
     {
-        ParticleSystem rightClickEffect = Instantiate(RightClickEffect) as ParticleSystem;
+        ParticleSystem rightClickEffect = Instantiate(RightClickEffect);
         rightClickEffect.transform.parent = transform;
         rightClickEffect.transform.localPosition = new Vector3(0, 0, -3.0f);
         rightClickEffect.transform.localScale = new Vector3(1, 1, 1);
         rightClickEffect.Play();
-        NumberLabel.color = new Color(NumberLabel.color.r, NumberLabel.color.g, NumberLabel.color.b, (float)0.4);
+        NumberLabel.color = new Color(NumberLabel.color.r, NumberLabel.color.g, NumberLabel.color.b, 0.4f);
         DisableNumber();
         IconMarked.SetActive(true);
 		if(_sortedEffect != null && _sortedEffect.isPlaying)
@@ -256,18 +256,18 @@ public class NumberButtonControl : MonoBehaviour {
             return;
         }
 		
-		GameObject result = Instantiate(CardControlerScript.PrizeRewardUI) as GameObject;
+		GameObject result = Instantiate(CardControlerScript.PrizeRewardUI);
         result.transform.parent = gameObject.transform;
         result.GetComponent<PrizeReward>().BingoClientScript = BingoClientScript;
         result.GetComponent<PrizeReward>().WalletId = prizeData.WalletId;
-        result.GetComponent<PrizeReward>().Amount = (amount ?? prizeData.DefaultAmount) / ((decimal)numbersCount);
+        result.GetComponent<PrizeReward>().Amount = (amount ?? prizeData.DefaultAmount) / numbersCount;
 		
-		GameObject imagemPremio = Instantiate(prefabPrizeReward) as GameObject;
+		GameObject imagemPremio = Instantiate(prefabPrizeReward);
         imagemPremio.transform.parent = result.GetComponent<PrizeReward>().IconParent.transform;
         imagemPremio.transform.localPosition = Vector3.zero;
         imagemPremio.transform.localScale = new Vector3(1, 1, 1);
 
-        result.GetComponent<PrizeReward>().RewardLabel.text = string.Format("+{0:0.##}", (amount ?? prizeData.DefaultAmount) / ((decimal)numbersCount));
+        result.GetComponent<PrizeReward>().RewardLabel.text = string.Format("+{0:0.##}", (amount ?? prizeData.DefaultAmount) / numbersCount);
         result.SetActive(false);
         result.transform.localPosition = Vector3.zero;
         result.transform.localScale = new Vector3(1, 1, 1);
@@ -306,7 +306,7 @@ public class NumberButtonControl : MonoBehaviour {
 
     protected void WrongClick()
     {
-        ParticleSystem wrongClickEffect = Instantiate(WrongClickEffect) as ParticleSystem;
+        ParticleSystem wrongClickEffect = Instantiate(WrongClickEffect);
         wrongClickEffect.transform.parent = transform;
         wrongClickEffect.transform.localPosition = new Vector3(0, 0, -3.0f);
         wrongClickEffect.transform.localScale = new Vector3(1, 1, 1);
