@@ -498,8 +498,7 @@ public class BingoClient : MonoBehaviour
 
     public void UsePowerUp(int? powerUpId,int? target, int? targetId, decimal amount)
     {
-        int? inventoryId = null;
-        inventoryId = Inventory.FirstOrDefault(i => i.PrizeId == powerUpId)?.Id;
+        int? inventoryId = Inventory.FirstOrDefault(i => i.PrizeId == powerUpId)?.Id;
         if (!inventoryId.HasValue)
             return;
         BingoClientSocketConnectionManager.Instance.Connection.RPCCall("powerup", typeof(PowerUpResponse), new PowerUp { SessionId = ConnectedSession, Amount = amount, Target = target, RefId = targetId, InventoryId = inventoryId });
@@ -595,8 +594,7 @@ public class BingoClient : MonoBehaviour
 
     public void ClearInventory()
     {
-        var listempty = new List<InventoryItem>();
-        InventoryResponse(0, listempty);
+        InventoryResponse(0, new List<InventoryItem>());
     }
 
     [JsonRPCMethod(UniqueName = "server_status")]

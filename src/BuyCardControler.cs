@@ -462,7 +462,6 @@ public class BuyCardControler : MonoBehaviour
     public void BuySucess()
     {
         BingoClientScript.RoundPowerUpId = null;
-        var i = 0;
         foreach (var card in PanelBuyStep2.CardPowerUp)
         {
             if (card.PowerUpObject != null)
@@ -475,7 +474,6 @@ public class BuyCardControler : MonoBehaviour
                 }
 
                 card.PowerUpObject.GetComponent<ButtonPowerUp>().Confirmed = true;
-                i++;
             }
         }
 

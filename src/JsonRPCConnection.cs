@@ -106,12 +106,11 @@ public class JsonRPCConnection : MonoBehaviour
     {
         if (ConnectionRequest != null && IsConnected())
         {
-            var rpc =
-                RPCCall(
-                    "connect",
-                    typeof(ConnectionResponse),
-                    new object[] {ConnectionRequest}
-                    );
+            RPCCall(
+                "connect",
+                typeof(ConnectionResponse),
+                new object[] {ConnectionRequest}
+                );
         }
         else
         {
@@ -200,13 +199,12 @@ public class JsonRPCConnection : MonoBehaviour
 
     public bool IsConnected()
     {
-        bool isconnected = false;
         if (ConnectionSocket == null)
         {
             return false;
         }
 
-        isconnected = ConnectionSocket != null && ConnectionSocket.Connected;
+        bool isconnected = ConnectionSocket != null && ConnectionSocket.Connected;
         if (!isconnected && !_isConnecting)
         {
             Debug.Log("Connection Lost on Verifing Conection!");
@@ -415,10 +413,9 @@ public class JsonRPCConnection : MonoBehaviour
 
     public void ProcessRPCResult(string rpcresult)
     {
-        string rpclog = rpcresult.Clone() as string;
-        Debug.Log("rpcprocess: " + rpclog);
-        var jId = ReturnIndexfromRpc(rpclog);
-        if (rpclog.Contains("\"method\":"))
+        Debug.Log("rpcprocess: " + rpcresult);
+        var jId = ReturnIndexfromRpc(rpcresult);
+        if (rpcresult.Contains("\"method\":"))
         {
             string jrMethod = ReturnMethodNamefromRpc(rpcresult);
             var md = Script.GetType()
@@ -469,7 +466,7 @@ public class JsonRPCConnection : MonoBehaviour
                 }
             }
         }
-        if (rpclog.Contains("\"result\":"))
+        if (rpcresult.Contains("\"result\":"))
         {
             var mtype = GetTypeById(jId);
             if (mtype == null)
@@ -504,9 +501,9 @@ public class JsonRPCConnection : MonoBehaviour
                 }
             }
         }
-        if (rpclog.Contains("\"error\":"))
+        if (rpcresult.Contains("\"error\":"))
         {
-            MethodType mtype = GetTypeById(ReturnIndexfromRpc(rpclog));
+            MethodType mtype = GetTypeById(ReturnIndexfromRpc(rpcresult));
             if (mtype == null)
             {
                 return;
@@ -664,7 +661,7 @@ public class JsonRPCConnection : MonoBehaviour
             // Retrieve the socket from the state object.
             Socket client = (Socket)ar.AsyncState;
             // Complete sending the data to the remote device.
-            int bytesSent = client.EndSend(ar);
+            client.EndSend(ar);
         }
         catch (Exception e)
         {
