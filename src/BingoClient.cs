@@ -425,10 +425,10 @@ public class BingoClient : MonoBehaviour
     {
         RoundResume = new List<RoundResumeItem>
                           {
-                              new RoundResumeItem { WalledId = 4, Amount = 0 },
-                              new RoundResumeItem { WalledId = 2, Amount = 0 },
-                              new RoundResumeItem { WalledId = 3, Amount = 0 },
-                              new RoundResumeItem { WalledId = 1, Amount = 0 }
+                              new RoundResumeItem { WalledId = ConstantsId.WalletIdXp, Amount = 0 },
+                              new RoundResumeItem { WalledId = ConstantsId.WalletIdGold, Amount = 0 },
+                              new RoundResumeItem { WalledId = ConstantsId.WalletIdLucky, Amount = 0 },
+                              new RoundResumeItem { WalledId = ConstantsId.WalletIdPlatinum, Amount = 0 }
                           };
     }
 
@@ -1111,11 +1111,11 @@ public class BingoClient : MonoBehaviour
     {
         PrizeData prizeData = null;
         if (numbersCards.Count == 2)
-            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == 6);
+            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == ConstantsId.PrizeIdNumberX2);
         if (numbersCards.Count == 3)
-            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == 7);
+            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == ConstantsId.PrizeIdNumberX3);
         if (numbersCards.Count == 4)
-            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == 8);
+            prizeData = ProductResponse.Prizes.FirstOrDefault(p => p.Id == ConstantsId.PrizeIdNumberX4);
         if (prizeData == null)
             return;
         BingoClientSocketConnectionManager.Instance.Connection.RPCCall("prize", typeof(PrizeResponse), new PrizeRequest { Amount = prizeData.DefaultAmount * numbersCards.Count * _xpMultiplier * card.XPMultiplier, PrizeId = prizeData.Id, CardId = card.Id, Numbers = numbersCards, SessionId = ConnectedSession });

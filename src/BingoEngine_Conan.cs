@@ -1117,16 +1117,16 @@ public class BingoEngine_Conan : MonoBehaviour, IBingoUIInterface
 
         LabelLevel.text = BingoClientScript.Level.Id.ToString();
 
-        var goldWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 2);
+        var goldWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdGold);
         LabelWalletGold.text = goldWallet != null ? goldWallet.Amount.ToString("0") : "0";
 
-        var luckyWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 3);
+        var luckyWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdLucky);
         LabelWalletLucky.text = luckyWallet != null ? luckyWallet.Amount.ToString("0") : "0";
 
-        var platinumWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 1);
+        var platinumWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdPlatinum);
         LabelWalletPlatinum.text = platinumWallet != null ? platinumWallet.Amount.ToString("0") : "0";
 
-        var xpWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 4);
+        var xpWallet = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdXp);
 
         var xpaux = xpWallet != null ? (float)xpWallet.Amount : 0f;
         SliderXp.value = xpaux / BingoClientScript.Level.Xp.Value;

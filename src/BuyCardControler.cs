@@ -353,7 +353,7 @@ public class BuyCardControler : MonoBehaviour
         PanelBuyStep2.PanelEmptyPanelWaitNewRound.SetActive(true);
         DisableAllControls();
 
-        var product = _productResponse.Cards.FirstOrDefault(c => c.Id == 1);
+        var product = _productResponse.Cards.FirstOrDefault(c => c.Id == ConstantsId.CartelaSimplesId);
         BingoClientScript.GenerateCards(CardQuantity, product);
         BingoClientScript.Buy(CardQuantity);
     }
@@ -440,10 +440,10 @@ public class BuyCardControler : MonoBehaviour
     private void SetProductsPrice()
     {
         decimal price = 0;
-        var card = _productResponse.Cards.FirstOrDefault(c => c.Id == 1);
+        var card = _productResponse.Cards.FirstOrDefault(c => c.Id == ConstantsId.CartelaSimplesId);
         if (card != null)
         {
-            var productPrice = card.Prices.FirstOrDefault(p => p.WalletId == 2);
+            var productPrice = card.Prices.FirstOrDefault(p => p.WalletId == ConstantsId.WalletIdGold);
             if (productPrice != null)
                 price = productPrice.Price;
         }
@@ -481,7 +481,7 @@ public class BuyCardControler : MonoBehaviour
         foreach (var card in PanelBuyStep2.CardPowerUp.Where(c => c.PowerUpObject != null))
         {
             PowerUpCardsUI cardPowerUp = card;
-            var cardType = cardPowerUp.Type == PowerUpType.Card ? 1 : 2;
+            var cardType = cardPowerUp.Type == PowerUpType.Card ? ConstantsId.TargetCard : ConstantsId.TargetRound;
             var cardl = BingoClientScript.UIInterfaceScript.Cards.FirstOrDefault(c => c.PowerUpId == cardPowerUp.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId);
             if (cardl == null && cardPowerUp.Type == PowerUpType.Card)
                 continue;

@@ -215,7 +215,7 @@ public class CardControler: MonoBehaviour
                     }
                     else
                     {
-                        if (_card.Prizes.Count(p => p.WalletId == 2 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
+                        if (_card.Prizes.Count(p => p.WalletId == ConstantsId.WalletIdGold && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
                             GameObject coin = Instantiate(GoldenCoin);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
@@ -223,7 +223,7 @@ public class CardControler: MonoBehaviour
                             coin.transform.localScale = new Vector3(1, 1, 1);
                         }
 
-                        if (_card.Prizes.Count(p => p.WalletId == 3 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
+                        if (_card.Prizes.Count(p => p.WalletId == ConstantsId.WalletIdLucky && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
                             GameObject coin = Instantiate(FourLeafClover);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
@@ -231,7 +231,7 @@ public class CardControler: MonoBehaviour
                             coin.transform.localScale = new Vector3(1, 1, 1);
                         }
 
-                        if (_card.Prizes.Count(p => p.WalletId == 4 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
+                        if (_card.Prizes.Count(p => p.WalletId == ConstantsId.WalletIdXp && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
                             GameObject coin = Instantiate(XP);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;
@@ -239,7 +239,7 @@ public class CardControler: MonoBehaviour
                             coin.transform.localScale = new Vector3(1, 1, 1);
                         }
 
-                        if (_card.Prizes.Count(p => p.WalletId == 1 && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
+                        if (_card.Prizes.Count(p => p.WalletId == ConstantsId.WalletIdPlatinum && p.Numbers.Any(n => n == number.DozenNumber)) > 0)
                         {
                             GameObject coin = Instantiate(PlatinumCoin);
                             coin.transform.parent = NumberToModify.NumberGameObject.transform.parent;

@@ -19,7 +19,7 @@ public class DailyBonusControlUI : MonoBehaviour
     void Update()
     {
         //Se o jogador já tiver ouro, corrige a quantidade de ouro a ser distribuída em qnt tinha                       
-        _walletGold = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 2);
+        _walletGold = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdGold);
         if (_walletAmout <= 0 || _walletGold == null)
             return;
 
@@ -33,7 +33,7 @@ public class DailyBonusControlUI : MonoBehaviour
     {
         _walletAmout = 0;                        
         LabelAmount.text = string.Format("{0} de ouro.", BingoClientScript.DaliyCredit.Amount);        
-        _walletGold = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 2);
+        _walletGold = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdGold);
         if (_walletGold != null && _walletGold.Amount > 0)
         {
             _walletAmout = _walletGold.Amount - Convert.ToDecimal(BingoClientScript.DaliyCredit.Amount);
@@ -45,7 +45,7 @@ public class DailyBonusControlUI : MonoBehaviour
         GameObject prizeRewardUI = Instantiate(PrizeRewardUI);
         prizeRewardUI.transform.parent = BingoClientScript.WalletGold.transform;
         prizeRewardUI.GetComponent<PrizeReward>().BingoClientScript = BingoClientScript;                                
-        prizeRewardUI.GetComponent<PrizeReward>().WalletId = 2;
+        prizeRewardUI.GetComponent<PrizeReward>().WalletId = ConstantsId.WalletIdGold;
         prizeRewardUI.GetComponent<PrizeReward>().Amount = BingoClientScript.DaliyCredit.Amount;
         
         GameObject icon = Instantiate(Icon);

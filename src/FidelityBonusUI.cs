@@ -52,7 +52,7 @@ public class FidelityBonusUI : MonoBehaviour
             return;
 
         //Se o jogador já tiver platinum, corrige a quantidade de platinum a ser distribuída em qnt tinha
-        _walletPlatinum = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 1);
+        _walletPlatinum = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdPlatinum);
         if (_walletAmout <= 0 || _walletPlatinum == null)
             return;
 
@@ -75,7 +75,7 @@ public class FidelityBonusUI : MonoBehaviour
             return;                
 
         _walletAmout = 0;                
-        _walletPlatinum = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == 1);
+        _walletPlatinum = BingoClientScript.Wallets.FirstOrDefault(w => w.WalletId == ConstantsId.WalletIdPlatinum);
         if (_walletPlatinum != null && _walletPlatinum.Amount > 0)
         {
             _walletAmout = _walletPlatinum.Amount - Convert.ToDecimal(BingoClientScript.FidelityCredit.Amount);
@@ -91,7 +91,7 @@ public class FidelityBonusUI : MonoBehaviour
         GameObject prizeRewardUI = Instantiate(PrizeRewardUI);
         prizeRewardUI.transform.parent = BingoClientScript.WalletPlatinum.transform;
         prizeRewardUI.GetComponent<PrizeReward>().BingoClientScript = BingoClientScript;                                
-        prizeRewardUI.GetComponent<PrizeReward>().WalletId = 1;
+        prizeRewardUI.GetComponent<PrizeReward>().WalletId = ConstantsId.WalletIdPlatinum;
         prizeRewardUI.GetComponent<PrizeReward>().Amount = BingoClientScript.FidelityCredit.Amount;
 
         GameObject icon = Instantiate(Icon);

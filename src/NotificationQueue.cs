@@ -48,9 +48,9 @@ public class NotificationQueue : MonoBehaviour{
 		}else if(_currentNotificatioItem.BPrize != null){
 			string message = string.Empty;
 			
-			if(_currentNotificatioItem.BPrize.PrizeId == 1) message = "bingo";
-			if(_currentNotificatioItem.BPrize.PrizeId == 2) message = "linha dupla";
-			if(_currentNotificatioItem.BPrize.PrizeId == 3) message = "linha";
+			if(_currentNotificatioItem.BPrize.PrizeId == ConstantsId.PrizeIdBingo) message = "bingo";
+			if(_currentNotificatioItem.BPrize.PrizeId == ConstantsId.PrizeIdLinhaDupla) message = "linha dupla";
+			if(_currentNotificatioItem.BPrize.PrizeId == ConstantsId.PrizeIdLinha) message = "linha";
 			
 			MessageLabel.text = "[000000]fez [cc3333]" + message + "[-]![-]";
 		}else if(_currentNotificatioItem.BLevelUp != null){

@@ -227,25 +227,25 @@ public class NumberButtonControl : MonoBehaviour {
             return;
         }
 
-        if (prizeData.WalletId == 4)
+        if (prizeData.WalletId == ConstantsId.WalletIdXp)
         {
             prefabPrizeReward = CardControlerScript.XP;
             walletPrize = BingoClientScript.WalletXP;
         }
 
-        if (prizeData.WalletId == 1)
+        if (prizeData.WalletId == ConstantsId.WalletIdPlatinum)
         {
             prefabPrizeReward = CardControlerScript.PlatinumCoin;
             walletPrize = BingoClientScript.WalletPlatinum;
         }
 
-        if (prizeData.WalletId == 2)
+        if (prizeData.WalletId == ConstantsId.WalletIdGold)
         {
             prefabPrizeReward = CardControlerScript.GoldenCoin;
             walletPrize = BingoClientScript.WalletGold;
         }
 
-        if (prizeData.WalletId == 3)
+        if (prizeData.WalletId == ConstantsId.WalletIdLucky)
         {
             prefabPrizeReward = CardControlerScript.FourLeafClover;
             walletPrize = BingoClientScript.WalletLucky;
@@ -320,7 +320,7 @@ public class NumberButtonControl : MonoBehaviour {
 			if(Card.Miner)
 			{
 				BingoClientScript.PrizeMiner(Card);
-				PrizeRewardEffect(24, null, 1); // Miner = 24
+				PrizeRewardEffect(ConstantsId.PrizeIdMiner, null, 1);
 				MarkNumber();
 			}
             return;

@@ -35,25 +35,25 @@ public class PrizeReward : MonoBehaviour
 				var prizeRewardAudioSource = BingoClientScript.gameObject.GetComponent<AudioSource>();
 				switch (WalletId)
 				{
-					case 2:
+					case ConstantsId.WalletIdGold:
 						if (BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinGold != null)
 							prizeRewardAudioSource.PlayOneShot(
 								BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinGold,
 								BingoClientScript.SoundEffectVolume);
 						break;
-					case 4:
+					case ConstantsId.WalletIdXp:
 						if (BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinXP != null)
 							prizeRewardAudioSource.PlayOneShot(
 								BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinXP,
 								BingoClientScript.SoundEffectVolume);
 						break;
-					case 1:
+					case ConstantsId.WalletIdPlatinum:
 						if (BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinPlatinum != null)
 							prizeRewardAudioSource.PlayOneShot(
 								BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinPlatinum,
 								BingoClientScript.SoundEffectVolume);
 						break;
-					case 3:
+					case ConstantsId.WalletIdLucky:
 						if (BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinLucky != null)
 							prizeRewardAudioSource.PlayOneShot(
 								BingoClientScript.UIInterfaceScript.SoundEffectsScript.CoinLucky,

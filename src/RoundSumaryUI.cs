@@ -22,7 +22,7 @@ public class RoundSumaryUI : MonoBehaviour {
 	public void UpdateResume() {
 
 		//gold
-		RoundResumeItem roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == 2);
+		RoundResumeItem roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == ConstantsId.WalletIdGold);
 		decimal gold = 0;
 		
 		if (roundResumeItem != null) {
@@ -30,7 +30,7 @@ public class RoundSumaryUI : MonoBehaviour {
 		}
 
 		// platinum
-		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == 1);
+		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == ConstantsId.WalletIdPlatinum);
 
 		decimal platinum = 0;
 
@@ -40,7 +40,7 @@ public class RoundSumaryUI : MonoBehaviour {
 
 		// XP
 		decimal xp = 0;
-		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == 4);
+		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == ConstantsId.WalletIdXp);
 
 		if (roundResumeItem != null) {
 			xp = roundResumeItem.Amount;
@@ -48,7 +48,7 @@ public class RoundSumaryUI : MonoBehaviour {
 
 		// Lucky
 		decimal lucky = 0;
-		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == 3);
+		roundResumeItem = BingoClientScript.RoundResume.FirstOrDefault(w => w.WalledId == ConstantsId.WalletIdLucky);
 
 		if (roundResumeItem != null) {
 			lucky = roundResumeItem.Amount;
