@@ -1045,9 +1045,9 @@ public class BingoEngine_Conan : MonoBehaviour, IBingoUIInterface
         if (times <= 0) yield break;
 
         var rdn = new System.Random();
-        var ff1 = Instantiate(FireWorks[rdn.Next(0, FireWorks.Count)]);
-        ff1.transform.parent = FireWorksParent.transform;
-        ff1.transform.localPosition = new Vector3(rdn.Next(-550, 550), rdn.Next(-500, 500), 0);
+        var fireWork = Instantiate(FireWorks[rdn.Next(0, FireWorks.Count)]);
+        fireWork.transform.parent = FireWorksParent.transform;
+        fireWork.transform.localPosition = new Vector3(rdn.Next(-550, 550), rdn.Next(-500, 500), 0);
 
         yield return new WaitForSeconds(0.2f);
 

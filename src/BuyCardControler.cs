@@ -468,9 +468,9 @@ public class BuyCardControler : MonoBehaviour
             {
                 if (card.Type == PowerUpType.Card)
                 {
-                    Card cards = BingoClientScript.UIInterfaceScript.Cards[card.CardNumber - 1];
-                    if (cards != null)
-                        cards.PowerUpId = card.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId;
+                    Card slotCard = BingoClientScript.UIInterfaceScript.Cards[card.CardNumber - 1];
+                    if (slotCard != null)
+                        slotCard.PowerUpId = card.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId;
                 }
 
                 card.PowerUpObject.GetComponent<ButtonPowerUp>().Confirmed = true;
@@ -482,11 +482,11 @@ public class BuyCardControler : MonoBehaviour
         {
             PowerUpCardsUI cardPowerUp = card;
             var cardType = cardPowerUp.Type == PowerUpType.Card ? ConstantsId.TargetCard : ConstantsId.TargetRound;
-            var cardl = BingoClientScript.UIInterfaceScript.Cards.FirstOrDefault(c => c.PowerUpId == cardPowerUp.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId);
-            if (cardl == null && cardPowerUp.Type == PowerUpType.Card)
+            var cardWithPowerUp = BingoClientScript.UIInterfaceScript.Cards.FirstOrDefault(c => c.PowerUpId == cardPowerUp.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId);
+            if (cardWithPowerUp == null && cardPowerUp.Type == PowerUpType.Card)
                 continue;
 
-            int? id = cardPowerUp.Type == PowerUpType.Card ? cardl.Id : BingoClientScript.ServerCurrentState.RoundId;
+            int? id = cardPowerUp.Type == PowerUpType.Card ? cardWithPowerUp.Id : BingoClientScript.ServerCurrentState.RoundId;
             decimal quantity = 1;
 
             BingoClientScript.UsePowerUp(cardPowerUp.PowerUpObject.GetComponent<ButtonPowerUp>().PowerUpId, cardType, id, quantity);

@@ -110,12 +110,12 @@ public class CardControler: MonoBehaviour
 
     public void RoundOver()
     {
-        foreach (FrameNumber frameNumberGameObject in FrameNumbers)
+        foreach (FrameNumber frameNumber in FrameNumbers)
         {
-            if (frameNumberGameObject.NumberGameObject == null)
+            if (frameNumber.NumberGameObject == null)
                 continue;
             
-            NumberButtonControl ncs = frameNumberGameObject.NumberGameObject.GetComponentInChildren<NumberButtonControl>();                            
+            NumberButtonControl ncs = frameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();                            
             if(ncs == null)
                 return;
 
@@ -136,23 +136,23 @@ public class CardControler: MonoBehaviour
 
     private void SetBackground()
     {        
-        foreach (FrameNumber frameNumberGameObject in FrameNumbers)
+        foreach (FrameNumber frameNumber in FrameNumbers)
         {                                         
             GameObject background;
-            int cor = ((frameNumberGameObject.X + frameNumberGameObject.Y) - 1) % 2;
+            int cor = ((frameNumber.X + frameNumber.Y) - 1) % 2;
             if (cor == 0)      
                 background = (GameObject)Instantiate(NumberBackgroundType2, Vector3.zero, Quaternion.identity);
             else
                 background = (GameObject)Instantiate(NumberBackgroundType1, Vector3.zero, Quaternion.identity);
             background.SetActive(false);
-            background.transform.parent = frameNumberGameObject.NumberBackgroundParent.transform;
+            background.transform.parent = frameNumber.NumberBackgroundParent.transform;
             background.transform.localPosition = Vector3.zero;
             background.transform.localScale = new Vector3(1, 1, 1);                                    
             background.SetActive(true);
 
-            frameNumberGameObject.NumberGameObject = background;
+            frameNumber.NumberGameObject = background;
 
-            NumberButtonControl ScriptFront = frameNumberGameObject.NumberGameObject.GetComponentInChildren<NumberButtonControl>();
+            NumberButtonControl ScriptFront = frameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();
             ScriptFront.CardControlerScript = this;
             BingoClientScript.OnPrizeReward += ScriptFront.PrizeReward;
             ScriptFront.Card = _card;
@@ -175,13 +175,13 @@ public class CardControler: MonoBehaviour
             SetBackground();
         else
         {
-            foreach (FrameNumber frameNumberGameObject in FrameNumbers)
+            foreach (FrameNumber frameNumber in FrameNumbers)
             {
-                NumberButtonControl ncs = frameNumberGameObject.NumberGameObject.GetComponentInChildren<NumberButtonControl>();
+                NumberButtonControl ncs = frameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();
                 ncs.Number = null;
-                for (int c = frameNumberGameObject.NumberBackgroundParent.transform.childCount - 1; c >= 0; c--)
-                    if (frameNumberGameObject.NumberBackgroundParent.transform.GetChild(c).gameObject != frameNumberGameObject.NumberGameObject)
-                        Destroy(frameNumberGameObject.NumberBackgroundParent.transform.GetChild(c).gameObject);
+                for (int c = frameNumber.NumberBackgroundParent.transform.childCount - 1; c >= 0; c--)
+                    if (frameNumber.NumberBackgroundParent.transform.GetChild(c).gameObject != frameNumber.NumberGameObject)
+                        Destroy(frameNumber.NumberBackgroundParent.transform.GetChild(c).gameObject);
             }
         }
 
@@ -251,9 +251,9 @@ public class CardControler: MonoBehaviour
             }            
         }
 
-        foreach (FrameNumber FrameNumber in FrameNumbers)
+        foreach (FrameNumber frameNumber in FrameNumbers)
         {
-            NumberButtonControl numberScript = FrameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();            
+            NumberButtonControl numberScript = frameNumber.NumberGameObject.GetComponentInChildren<NumberButtonControl>();            
 
             if ((numberScript.Number != null && _card.Numbers.All(n => n != numberScript.Number)) ||
                 numberScript.Number == null)            

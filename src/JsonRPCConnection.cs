@@ -473,7 +473,7 @@ public class JsonRPCConnection : MonoBehaviour
             {
                 return;
             }
-            var t = typeof(JsonResponse<>).MakeGenericType(mtype.ResponseType);
+            var responseType = typeof(JsonResponse<>).MakeGenericType(mtype.ResponseType);
             MethodInfo mi = typeof(JsonMapper).GetMethods().FirstOrDefault(
                 method =>
                 method.Name == "ToObject" &&
@@ -483,7 +483,7 @@ public class JsonRPCConnection : MonoBehaviour
             if (mi != null)
             {
                 //generic to object with response type
-                var o = mi.MakeGenericMethod(t).Invoke(null, new object[] { rpcresult });
+                var o = mi.MakeGenericMethod(responseType).Invoke(null, new object[] { rpcresult });
                 //get the result property
                 mi = Script.GetType()
                 .GetMethods()
@@ -508,7 +508,7 @@ public class JsonRPCConnection : MonoBehaviour
             {
                 return;
             }
-            var httype = typeof(JsonResponse<>).MakeGenericType(mtype.ResponseType);
+            var responseType = typeof(JsonResponse<>).MakeGenericType(mtype.ResponseType);
             {
                 MethodInfo mi = typeof(JsonMapper).GetMethods().FirstOrDefault(
                                 method =>
@@ -517,7 +517,7 @@ public class JsonRPCConnection : MonoBehaviour
                                 method.GetParameters().Any(p => p.ParameterType == typeof(string)));
                 if (mi != null)
                 {
-                    var o = mi.MakeGenericMethod(httype).Invoke(null, new object[] { rpcresult });
+                    var o = mi.MakeGenericMethod(responseType).Invoke(null, new object[] { rpcresult });
                     var jRPCException = (JsonRpcException)o.GetType().GetProperty("Error").GetValue(o, null);
 
                     print(string.Format("error: message: {0} code: {2} data : {1} ", jRPCException.MessageRPC,

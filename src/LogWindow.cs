@@ -7,7 +7,7 @@ public class LogWindow : MonoBehaviour
 {
 	private const int Linesforpage = 20;
 
-	private List<string> _sb = new List<string>();
+	private List<string> _lines = new List<string>();
 
 	private int _page = 1;
 
@@ -19,19 +19,19 @@ public class LogWindow : MonoBehaviour
 
 	public void SetLogText(string log)
 	{
-		if (_sb == null)
-			_sb = new List<string>();
+		if (_lines == null)
+			_lines = new List<string>();
 
-		_sb.Add(string.Format("[205db0]{0}[-]\r\n", DateTime.Now));
-		_sb.Add(string.Format("{0} \r\n\r\n", log));
+		_lines.Add(string.Format("[205db0]{0}[-]\r\n", DateTime.Now));
+		_lines.Add(string.Format("{0} \r\n\r\n", log));
 		SetText();
 	}
 
 	private void SetText()
 	{
-		LogLabel.text = _sb.Skip(Linesforpage*(_page - 1)).Take(Linesforpage).Aggregate(String.Empty, (current, linha) => current + linha);
+		LogLabel.text = _lines.Skip(Linesforpage*(_page - 1)).Take(Linesforpage).Aggregate(String.Empty, (current, linha) => current + linha);
 
-		PageLabel.text = String.Format("Page : [205db0]{0:0000}[-]/[205db0]{1:0000}[-]", _page, (_sb.Count() - 1)/Linesforpage + 1);
+		PageLabel.text = String.Format("Page : [205db0]{0:0000}[-]/[205db0]{1:0000}[-]", _page, (_lines.Count() - 1)/Linesforpage + 1);
 	}
 
 	private void OnEnable()
@@ -41,7 +41,7 @@ public class LogWindow : MonoBehaviour
 
 	public void ScrollChange()
 	{
-		var countPage = (decimal) ((_sb.Count() - 1)/Linesforpage + 1);
+		var countPage = (decimal) ((_lines.Count() - 1)/Linesforpage + 1);
 		var valueCurrent = countPage*Convert.ToDecimal(UIProgressBar.current.value);
 		_page = Math.Min(Convert.ToInt32(Math.Truncate(valueCurrent)) + 1, Convert.ToInt32(countPage));
 

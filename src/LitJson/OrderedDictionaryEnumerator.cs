@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 namespace LitJson
 {
-	internal class OrderedDictionaryEnumerator : System.Collections.IEnumerator, System.Collections.IDictionaryEnumerator
+	internal class OrderedDictionaryEnumerator : IEnumerator, IDictionaryEnumerator
 	{
-		private System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, JsonData>> list_enumerator;
-		public OrderedDictionaryEnumerator(System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, JsonData>> enumerator)
+		private IEnumerator<KeyValuePair<string, JsonData>> list_enumerator;
+		public OrderedDictionaryEnumerator(IEnumerator<KeyValuePair<string, JsonData>> enumerator)
 		{
 			this.list_enumerator = enumerator;
 		}
@@ -17,11 +17,11 @@ namespace LitJson
 				return this.Entry;
 			}
 		}
-		public System.Collections.DictionaryEntry Entry
+		public DictionaryEntry Entry
 		{
 			get {
-				System.Collections.Generic.KeyValuePair<string, JsonData> keyValuePair = this.list_enumerator.Current;
-				return new System.Collections.DictionaryEntry(keyValuePair.Key, keyValuePair.Value);
+				KeyValuePair<string, JsonData> keyValuePair = this.list_enumerator.Current;
+				return new DictionaryEntry(keyValuePair.Key, keyValuePair.Value);
 			}
 		}
 		public object Key
